@@ -197,6 +197,14 @@ namespace CVServerControlLib
         [DispId(34)]
         public virtual extern void SetClientVersion([In][MarshalAs(UnmanagedType.BStr)] string ClientVersion);
 
+        // The events of _ICVServerEvents_Event; the runtime routes them to its event provider.
+        public virtual extern event _ICVServerEvents_OnConnectionLostEventHandler OnConnectionLost;
+        public virtual extern event _ICVServerEvents_OnMotionEventHandler OnMotion;
+        public virtual extern event _ICVServerEvents_OnAlarmEventHandler OnAlarm;
+        public virtual extern event _ICVServerEvents_OnSyncLostEventHandler OnSyncLost;
+        public virtual extern event _ICVServerEvents_OnSyncGainedEventHandler OnSyncGained;
+        public virtual extern event _ICVServerEvents_OnConnectionGainedEventHandler OnConnectionGained;
+
         /// <summary>
         /// Explicit implementations of ICVServerControl. They forward through the same COM object
         /// as the public members above, so both sets of signatures must stay identical.
