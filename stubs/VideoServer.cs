@@ -25,6 +25,9 @@ namespace VideoServerStandIn
         public int Pan { get; set; }
         public int Tilt { get; set; }
         public int Zoom { get; set; }
+        public int LastZoom { get; set; }
+        public DateTime? ZoomStarted { get; set; }
+        public DateTime? ZoomStopped { get; set; }
         public short? Preset { get; set; }
         public bool AlarmOn { get; set; }
         public DateTime? AlarmStarted { get; set; }

@@ -8,7 +8,7 @@ namespace Tests
 {
     // Job L2: the real event provider and sink helper, created with the control as the .NET
     // runtime creates them on Windows.
-    public class EventProviderTests
+    public class EventProviderTests : IDisposable
     {
         private readonly VideoServer _server = VideoServer.Register();
         private readonly ServerControl _control;
@@ -19,6 +19,13 @@ namespace Tests
         {
             _control = new ServerControl(_server) { Server = "localhost", UserName = "admin", Password = "admin" };
             _provider = new _ICVServerEvents_EventProvider(_control);
+        }
+
+        // Run before the runtime ends: on Mono its finalizer could run after the connection
+        // point's own.
+        public void Dispose()
+        {
+            _provider.Dispose();
         }
 
         private void Lost(string serverIP, DateTime eventTime)

@@ -360,7 +360,7 @@ namespace TordeNia.UI.ViewModels
             {
                 this.TestResult = "Testing ...";
                 ResultCode result = ptz.TestLogin(this._model);
-                if (result == ResultCode.Success)
+                if (result == ResultCode.ResultCode_Success)
                 {
                     this.TestResult = "Connected Successfully";
                 }

@@ -420,7 +420,7 @@ namespace TordeNia.UI.ViewModels
             // Login is tried only when the server isn't connected yet. If it fails, nothing plays.
             if (!this._cameraModel.Server.IsConnected)
             {
-                if (this._pAPIWrapper.TestLogin(_cameraModel.Server) == ResultCode.Success)
+                if (this._pAPIWrapper.TestLogin(_cameraModel.Server) == ResultCode.ResultCode_Success)
                 {
                     this._videoStrategy.Play();
                 }

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using TordeNia.UI.ViewModels;
-using PluginCommon;
 
 namespace TordeNia.UI.Views
 {

@@ -1,4 +1,3 @@
-using PluginCommon;
 using TordeNia.UI.ViewModels;
 
 namespace TordeNia.UI.Views

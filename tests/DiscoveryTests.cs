@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using TordeNia;
+using TordeNia.Models;
+using Xunit;
+
+namespace Tests
+{
+    // Jobs 3 and 10: discovering cameras, and a video clip on one of them.
+    public class DiscoveryTests
+    {
+        private readonly VideoServerStandIn.VideoServer _server = Plugin.Server();
+
+        [Fact]
+        public void DiscoveryListsEachCameraWithItsConfigurationAndPtzFlag()
+        {
+            ServerModel server = ServerModel.Parse(Plugin.ServerConfig().Root);
+            XDocument nodes = new SalientApiWrapper().DiscoverDescendents(server);
+
+            Assert.True(server.IsConnected);
+            Assert.Equal("addnodes", nodes.Root.Name);
+            XElement[] cameras = nodes.Root.Element("node").Element("children").Elements("node").ToArray();
+            Assert.Equal(new[] { "Entrance", "Parking", "Lobby" }, cameras.Select(c => c.Element("name").Value));
+            CameraModel parking = CameraModel.Parse(cameras[1].Element("configuration").Element("camera"));
+            Assert.Equal(2u, parking.LogicalId);
+            Assert.True(parking.IsPtzEnabled);
+            Assert.Equal("localhost", parking.Server.HostOrIP);
+            Assert.False(CameraModel.Parse(cameras[0].Element("configuration").Element("camera")).IsPtzEnabled);
+        }
+
+        [Fact]
+        public void RefusedLoginDiscoversNoChildren()
+        {
+            ServerModel server = ServerModel.Parse(Plugin.ServerConfig("wrong").Root);
+            XDocument nodes = new SalientApiWrapper().DiscoverDescendents(server);
+            Assert.Null(nodes.Root.Element("node").Element("children"));
+        }
+
+        [Fact]
+        public void ClipHoldsTheAlarmForPostRecordTimeSeconds()
+        {
+            CameraModel camera = CameraModel.Parse(Plugin.CameraConfig(3).Root);
+            camera.PostRecordTime = 1;
+            new SalientApiWrapper().CreateVideoClip(camera);
+
+            var lobby = _server.Cameras[2];
+            Assert.False(lobby.AlarmOn);
+            TimeSpan held = lobby.AlarmStopped.Value - lobby.AlarmStarted.Value;
+            Assert.InRange(held.TotalMilliseconds, 1000, 3000);
+        }
+    }
+}
