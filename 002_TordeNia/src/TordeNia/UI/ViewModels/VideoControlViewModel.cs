@@ -107,10 +107,8 @@ namespace TordeNia.UI.ViewModels
             set
             {
                 this._cameraModel.IsPtzEnabled = value;
-                // The event is raised as "IsPTZEnabled", which differs in case from the property
-                // name, so bindings to IsPtzEnabled get no update. It fires on every set, even
-                // when the value is unchanged.
-                this.OnPropertyChanged("IsPTZEnabled");
+                // It fires on every set, even when the value is unchanged.
+                this.OnPropertyChanged("IsPtzEnabled");
             }
         }
 
@@ -426,8 +424,7 @@ namespace TordeNia.UI.ViewModels
                 }
                 else
                 {
-                    // The field is set directly, so no ProgressMessage change event is raised.
-                    this._progressMessage = "Not Connected.";
+                    this.ProgressMessage = "Not Connected.";
                 }
             }
             else
