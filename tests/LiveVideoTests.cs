@@ -26,7 +26,7 @@ namespace Tests
         public void Dispose()
         {
             _live.Dispose();
-            _pictureBox.FindForm().Dispose();
+            Plugin.Close(_pictureBox);
         }
 
         [Fact]
@@ -79,16 +79,19 @@ namespace Tests
             VideoControlViewModel video = Play(3);
             StandInCamera lobby = _server.Cameras[2];
 
+            // The stop is sent no sooner than the magnitude in ms after the command.
+            DateTime sent = DateTime.UtcNow;
             video.LiveVideoCommands.ZoomCommand.Execute(5);
             Plugin.WaitFor(() => lobby.ZoomStopped != null);
             Assert.Equal(1500, lobby.LastZoom);
-            Assert.True((lobby.ZoomStopped - lobby.ZoomStarted).Value.TotalMilliseconds >= 19);
+            Assert.True((lobby.ZoomStopped.Value - sent).TotalMilliseconds >= 19);
 
             lobby.ZoomStopped = null;
+            sent = DateTime.UtcNow;
             video.LiveVideoCommands.ZoomCommand.Execute(-300);
             Plugin.WaitFor(() => lobby.ZoomStopped != null);
             Assert.Equal(-1500, lobby.LastZoom);
-            Assert.True((lobby.ZoomStopped - lobby.ZoomStarted).Value.TotalMilliseconds >= 299);
+            Assert.True((lobby.ZoomStopped.Value - sent).TotalMilliseconds >= 299);
         }
 
         [Fact]

@@ -36,13 +36,46 @@ namespace Tests
             return new XDocument(camera);
         }
 
+        /// <summary>
+        /// The host's UI thread: it owns the forms and pumps their messages, so that the plug-in's
+        /// calls from other threads reach the picture box as in the host.
+        /// </summary>
+        private static readonly Control Ui = StartUi();
+
+        private static Control StartUi()
+        {
+            Control ui = null;
+            var ready = new ManualResetEvent(false);
+            var thread = new Thread(() =>
+            {
+                ui = new Control();
+                ui.CreateControl();
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.WaitOne();
+            return ui;
+        }
+
+        /// <summary>A picture box on a form of the UI thread, with its handle made.</summary>
         public static PictureBox PictureBox()
         {
-            var form = new Form();
-            var box = new PictureBox();
-            form.Controls.Add(box);
-            form.CreateControl();
-            return box;
+            return (PictureBox)Ui.Invoke(new Func<PictureBox>(() =>
+            {
+                var form = new Form();
+                var box = new PictureBox();
+                form.Controls.Add(box);
+                form.CreateControl();
+                box.CreateControl();
+                return box;
+            }));
+        }
+
+        public static void Close(PictureBox box)
+        {
+            Ui.Invoke(new Action(() => box.FindForm().Dispose()));
         }
 
         public static void WaitFor(Func<bool> condition)

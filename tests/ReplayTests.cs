@@ -22,14 +22,14 @@ namespace Tests
         public ReplayTests()
         {
             _live = new LiveVideoViewModel(Plugin.CameraConfig(2));
-            _live.VideoControlViewModel.PlayVideo(Plugin.PictureBox().Handle);
+            _live.VideoControlViewModel.PlayVideo(_pictureBox.Handle);
         }
 
         public void Dispose()
         {
             _replay.Dispose();
             _live.Dispose();
-            _pictureBox.FindForm().Dispose();
+            Plugin.Close(_pictureBox);
         }
 
         private AxCVVideo Replay(string label)
