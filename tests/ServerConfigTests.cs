@@ -39,6 +39,13 @@ namespace Tests
             Assert.Equal("A host is required", viewModel["HostOrIP"]);
             viewModel.HostOrIP = "localhost";
             Assert.Null(viewModel["HostOrIP"]);
+
+            // Asking for a test with an error shows the messages instead of testing.
+            var untested = new ServerConfigViewModel(null) { HostOrIP = "localhost", UserName = "admin" };
+            Assert.Null(untested["Password"]);
+            untested.TestConnectionCommand.Execute(null);
+            Assert.Equal("Password cannot be null or empty string", untested["Password"]);
+            Assert.Null(untested.TestResult);
         }
 
         [Fact]
