@@ -2,39 +2,20 @@ namespace TordeNia.UI.ViewModels
 {
     using System.Windows.Input;
     using PluginSupport.Commands;
-    using PluginSupport.ViewModels;
 
     /// <summary>
-    /// View model of the go-to-preset window: sends the live camera to the chosen preset.
+    /// View model of the go-to-preset window: sends the live camera to the chosen preset, whose
+    /// number it holds as the go-to-preset action's configuration does.
     /// </summary>
-    public class GotoPresetViewModel : NotifyPropertyChangedBase
+    public class GotoPresetViewModel : GotoPresetConfigViewModel
     {
         private readonly VideoControlViewModel _videoControlViewModel;
-
-        private int _presetNumber = 1;
 
         private RelayCommand _gotoPresetCommand;
 
         public GotoPresetViewModel(VideoControlViewModel videoControlViewModel)
         {
             this._videoControlViewModel = videoControlViewModel;
-        }
-
-        public int PresetNumber
-        {
-            get
-            {
-                return this._presetNumber;
-            }
-
-            set
-            {
-                if (this._presetNumber != value)
-                {
-                    this._presetNumber = value;
-                    this.OnPropertyChanged("PresetNumber");
-                }
-            }
         }
 
         public ICommand GotoPresetCommand
