@@ -26,7 +26,7 @@ namespace CVClientControlLib
         {
             VideoServer server = LoggedIn(Server, Username, Password);
             serverTime = server.UtcNow;
-            localServerTime = serverTime + (server.LocalNow - server.UtcNow);
+            localServerTime = serverTime + server.UtcOffset;
         }
 
         internal static VideoServer LoggedIn(string host, string userName, string password)

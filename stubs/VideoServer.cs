@@ -86,10 +86,10 @@ namespace VideoServerStandIn
             get { return DateTime.UtcNow + _skew; }
         }
 
-        /// <summary>The server's clock in its own time zone.</summary>
-        public DateTime LocalNow
+        /// <summary>The offset of the server's time zone from UTC.</summary>
+        public TimeSpan UtcOffset
         {
-            get { return UtcNow + _utcOffset; }
+            get { return _utcOffset; }
         }
 
         public bool Accepts(string host, string userName, string password)
