@@ -65,5 +65,16 @@ namespace Tests
             short count;
             Assert.Throws<COMException>(() => control.GetNumberOfCameras(out count));
         }
+
+        [Fact]
+        public void TheDerivedInterfaceKeepsTheBaseInterfacesVtableSlots()
+        {
+            // A COM interface's vtable holds its base's members first: the six property
+            // accessors, then Connect.
+            Assert.Equal(Marshal.GetComSlotForMethodInfo(typeof(ICVServerControl).GetMethod("Connect")),
+                Marshal.GetComSlotForMethodInfo(typeof(ICVServerControl2).GetMethod("Connect")));
+            Assert.Equal(Marshal.GetComSlotForMethodInfo(typeof(ICVServerControl).GetMethod("GetServerVersion")),
+                Marshal.GetComSlotForMethodInfo(typeof(ICVServerControl2).GetMethod("GetServerVersion")));
+        }
     }
 }

@@ -14,12 +14,48 @@ namespace CVServerControlLib
     [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     public interface ICVServerControl2 : CVServerControlLib.ICVServerControl
     {
+        [DispId(1)]
+        string Server
+        {
+            [return: MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [DispId(1)]
+            get;
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [DispId(1)]
+            set;
+        }
+        [DispId(2)]
+        string UserName
+        {
+            [return: MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [DispId(2)]
+            get;
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [DispId(2)]
+            set;
+        }
+        [DispId(3)]
+        string Password
+        {
+            [return: MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [DispId(3)]
+            get;
+            [param: In, MarshalAs(UnmanagedType.BStr)]
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
+            [DispId(3)]
+            set;
+        }
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(4)]
         void Connect();
         /// <summary>
-        /// DispIds 1 to 3 are not declared here, so they belong to the inherited ICVServerControl;
-        /// new members must not reuse them.
+        /// DispIds 1 to 3 are the properties above, redeclared with the inherited ICVServerControl's
+        /// so that the vtable slots match; new members must not reuse them.
         /// </summary>
         [DispId(5)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]

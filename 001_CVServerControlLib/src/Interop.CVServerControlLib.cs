@@ -16,6 +16,42 @@ namespace CVServerControlLib
     [ClassInterface(ClassInterfaceType.None)]
     public class CCVServerControlClass : ICVServerControl2, CCVServerControl, _ICVServerEvents_Event, ICVServerControl
     {
+        [DispId(1)]
+        public virtual extern string Server
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: In]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+
+        [DispId(2)]
+        public virtual extern string UserName
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: In]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+
+        [DispId(3)]
+        public virtual extern string Password
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [return: MarshalAs(UnmanagedType.BStr)]
+            get;
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            [param: In]
+            [param: MarshalAs(UnmanagedType.BStr)]
+            set;
+        }
+
         /// <summary>
         /// DispIds must match the type library exactly. Late-bound callers dispatch by these
         /// numbers, so renumbering or reordering breaks them without a compile error.
@@ -262,8 +298,8 @@ namespace CVServerControlLib
         extern void CVServerControlLib.ICVServerControl.GetServerVersion(out int Major, out int Minor, out int Release, out int Build);
 
         /// <summary>
-        /// Server, UserName and Password are reachable only through the interface, so callers must
-        /// cast to ICVServerControl to set them.
+        /// Server, UserName and Password of ICVServerControl; the public ones above implement
+        /// ICVServerControl2's.
         /// </summary>
         extern string CVServerControlLib.ICVServerControl.Server
         {
