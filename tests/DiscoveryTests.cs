@@ -30,6 +30,20 @@ namespace Tests
         }
 
         [Fact]
+        public void DiscoveryListsMoreThanAHundredCameras()
+        {
+            string data = System.IO.Path.GetTempFileName();
+            XElement file = XElement.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(VideoServerStandIn.VideoServer).Assembly.Location), "VideoServer.xml"));
+            file.Add(Enumerable.Range(4, 98).Select(n => new XElement("camera", new XAttribute("name", "Camera " + n), new XAttribute("ptz", false))));
+            file.Save(data);
+            VideoServerStandIn.VideoServer.Register(data);
+
+            XDocument nodes = new SalientApiWrapper().DiscoverDescendents(ServerModel.Parse(Plugin.ServerConfig().Root));
+            Assert.Equal(101, nodes.Root.Element("node").Element("children").Elements("node").Count());
+            System.IO.File.Delete(data);
+        }
+
+        [Fact]
         public void RefusedLoginDiscoversNoChildren()
         {
             ServerModel server = ServerModel.Parse(Plugin.ServerConfig("wrong").Root);
@@ -48,6 +62,11 @@ namespace Tests
             Assert.False(lobby.AlarmOn);
             TimeSpan held = lobby.AlarmStopped.Value - lobby.AlarmStarted.Value;
             Assert.InRange(held.TotalMilliseconds, 1000, 3000);
+
+            // Discovery writes no post-record time (-1): the clip fails, and the alarm goes off.
+            camera.PostRecordTime = -1;
+            Assert.ThrowsAny<ArgumentException>(() => new SalientApiWrapper().CreateVideoClip(camera));
+            Assert.False(lobby.AlarmOn);
         }
     }
 }

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Forms;
 using TordeNia;
 using TordeNia.Enums;
 using TordeNia.Models;
 using TordeNia.UI.ViewModels;
+using VelneNor.UI.ViewModels.VideoStrategies;
 using VideoServerStandIn;
 using Xunit;
 
@@ -14,11 +17,13 @@ namespace Tests
     {
         private readonly VideoServer _server = Plugin.Server();
         private readonly PictureBox _pictureBox = Plugin.PictureBox();
+        private readonly List<string> _changed = new List<string>();
         private LiveVideoViewModel _live;
 
         private VideoControlViewModel Play(int camera, string password = "admin")
         {
             _live = new LiveVideoViewModel(Plugin.CameraConfig(camera, password));
+            _live.VideoControlViewModel.PropertyChanged += (sender, e) => _changed.Add(e.PropertyName);
             _live.VideoControlViewModel.PlayVideo(_pictureBox.Handle);
             return _live.VideoControlViewModel;
         }
@@ -40,6 +45,7 @@ namespace Tests
             Assert.Equal(600, video.VideoWidth);
             Assert.Equal(480, video.VideoHeight);
             Assert.True(video.IsPtzEnabled);
+            Assert.Contains("IsPtzEnabled", _changed);
             Assert.NotNull(video.PtzWrapper);
             Assert.Same(_pictureBox, video.PViewer.Parent);
             Assert.True(video.PViewer.IsLive);
@@ -54,6 +60,19 @@ namespace Tests
             Assert.False(video.IsVisible);
             Assert.Null(video.PViewer);
             Assert.Equal("Not Connected.", video.ProgressMessage);
+            Assert.Contains("ProgressMessage", _changed);
+        }
+
+        [Fact]
+        public void AFailedConnectionShowsTheFailureNotTheVideo()
+        {
+            _live = new LiveVideoViewModel(Plugin.CameraConfig(2, "wrong"));
+            VideoControlViewModel video = _live.VideoControlViewModel;
+            video.VideoPictureBoxHandle = _pictureBox.Handle;
+            new LiveVideoStrategy(video.CameraModel, video).Play();
+            Assert.Null(video.PViewer);
+            Assert.False(video.IsVisible);
+            Assert.Equal("Failed To Connect", video.ProgressMessage);
         }
 
         [Fact]
@@ -71,6 +90,25 @@ namespace Tests
             video.LiveVideoCommands.MoveCommand.Execute(PtzHoverRegion.TiltDown);
             Plugin.WaitFor(() => parking.Tilt == 500);
             Assert.Equal(0, parking.Pan);
+        }
+
+        [Fact]
+        public void LosingPtzOrItsWrapperWhileMovingNeitherCrashesNorLeavesTheCameraMoving()
+        {
+            VideoControlViewModel video = Play(2);
+            StandInCamera parking = _server.Cameras[1];
+
+            video.LiveVideoCommands.MoveCommand.Execute(PtzHoverRegion.PanLeft);
+            Plugin.WaitFor(() => parking.Pan == -500);
+            video.IsPtzEnabled = false;
+            video.LiveVideoCommands.StopMovingCommand.Execute(null);
+            Plugin.WaitFor(() => parking.Pan == 0);
+
+            video.IsPtzEnabled = true;
+            video.PtzWrapper = null;
+            video.LiveVideoCommands.MoveCommand.Execute(PtzHoverRegion.TiltUp);
+            Thread.Sleep(200);
+            Assert.Equal(0, parking.Tilt);
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using TordeNia.Enums;
 using TordeNia.Models;
 using TordeNia.Properties;
 using TordeNia.UI.ViewModels;
+using TordeNia.UI.ViewModels.VideoStrategies;
 using VideoServerStandIn;
 using Xunit;
 
@@ -106,6 +107,18 @@ namespace Tests
 
             Assert.Equal(camera.ReplayBeginTime, _replay.VideoControlViewModel.PViewer.StartPosition());
             Assert.Equal((short)3, _replay.VideoControlViewModel.PViewer.Camera);
+        }
+
+        [Fact]
+        public void AFailedConnectionShowsTheFailureNotTheReplay()
+        {
+            _replay = new ReplayVideoViewModel(CameraModel.Parse(Plugin.CameraConfig(3, "wrong").Root));
+            VideoControlViewModel video = _replay.VideoControlViewModel;
+            video.VideoPictureBoxHandle = _pictureBox.Handle;
+            new ReplayVideoStrategy(video.CameraModel, video).Play();
+            Assert.Null(video.PViewer);
+            Assert.False(video.IsVisible);
+            Assert.Equal("Failed To Connect", video.ProgressMessage);
         }
     }
 }

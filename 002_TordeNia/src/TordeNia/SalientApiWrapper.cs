@@ -122,9 +122,15 @@ namespace TordeNia
                 // the post-record time, then clearing the alarm. For example, a value of 10 holds
                 // the alarm for 10,000 ms.
                 camera.Server.Ccvserver.StartAlarm(Convert.ToInt16(camera.LogicalId));
-                // A null PostRecordTime throws here, and the alarm is then never stopped.
-                Thread.Sleep(camera.PostRecordTime.Value * 1000);
-                camera.Server.Ccvserver.StopAlarm(Convert.ToInt16(camera.LogicalId));
+                try
+                {
+                    // A missing or negative PostRecordTime throws here; the alarm is still stopped.
+                    Thread.Sleep(camera.PostRecordTime.Value * 1000);
+                }
+                finally
+                {
+                    camera.Server.Ccvserver.StopAlarm(Convert.ToInt16(camera.LogicalId));
+                }
             }
             
             VelneNor.Log.Info("Finish SalientApiWrapper.CreateVideoClip(...).");
@@ -200,10 +206,11 @@ namespace TordeNia
 
             short itemCount = 0;
             uint cameraStatus = 0;
-            // There are only 100 slots; a server reporting more cameras makes SetValue throw.
+            // At least 100 slots, and one for each camera when the server reports more.
             CameraDetails[] cameraArray = new CameraDetails[100];
 
             server.Ccvserver.GetNumberOfCameras(out itemCount);
+            Array.Resize(ref cameraArray, Math.Max(itemCount, cameraArray.Length));
 
             // Server camera numbers start at 1, and camera i is stored in slot i - 1.
             for (short i = 1; i <= itemCount; i++)
@@ -371,8 +378,9 @@ namespace TordeNia
         {
             bool result = false;
 
-            // Verify this camera is using preset PTZ control
-            if (!_cameraModel.IsPtzEnabled)
+            // Verify this camera was using preset PTZ control; a move started then is stopped
+            // even when the camera's flag was cleared since.
+            if (!IsPtzEnabled)
             {
                 return result; // False
             }

@@ -197,9 +197,9 @@ namespace TordeNia.UI.Commands
             try
             {
                 VelneNor.WriteToLog("LiveVideoCameraCommands StopMoving _viewModel.IsDisposed=" + _viewModel.IsDisposed + " IsPtzEnabled=" + IsPtzEnabled + " _isCameraMoving=" + _isCameraMoving, LogTypes.Debug);
-                // If PTZ is disabled or the view is disposed at this point, the flag stays set and
-                // later Move calls are ignored.
-                if (!_viewModel.IsDisposed && IsPtzEnabled)
+                // A started move is stopped even when PTZ was disabled meanwhile. If the view is
+                // disposed at this point, the flag stays set and later Move calls are ignored.
+                if (!_viewModel.IsDisposed)
                 {
                     if (_isCameraMoving)
                     {
@@ -216,10 +216,9 @@ namespace TordeNia.UI.Commands
 
         private void MoveThread(object parameter)
         {
-            if (!_viewModel.IsDisposed)
+            if (!_viewModel.IsDisposed && _viewModel.PtzWrapper != null)
             {
                 var direction = (PtzHoverRegion) parameter;
-                // Unlike StopMoveThread, this call does not check PtzWrapper for null.
                 _viewModel.PtzWrapper.StartMoving(direction);
             }
         }

@@ -10,6 +10,8 @@ namespace TordeNia.UI.ViewModels.VideoStrategies
     /// </summary>
     public class ReplayVideoStrategy : VideoStrategyBase
     {
+        private bool _started;
+
         public ReplayVideoStrategy(CameraModel model, VideoControlViewModel viewModel)
             : base(model, viewModel)
         { }
@@ -20,6 +22,7 @@ namespace TordeNia.UI.ViewModels.VideoStrategies
             this.ViewModel.IsVisible = false;
             //progress should be shown
             this.ViewModel.IsConnectionProgress = true;
+            this._started = false;
 
             try
             {
@@ -31,6 +34,8 @@ namespace TordeNia.UI.ViewModels.VideoStrategies
                 // The replay picture box is always sized 600x480, whatever VideoWidth and
                 // VideoHeight hold. This runs only if ReplayVideo did not throw.
                 this.SetPictureBoxSize(600, 480);
+                // A null viewer means the login failed.
+                this._started = this.ViewModel.PViewer != null;
             }
             catch (Exception ex)
             {
@@ -43,9 +48,13 @@ namespace TordeNia.UI.ViewModels.VideoStrategies
         {
             this.ViewModel.Initialized = true;
             this.ViewModel.IsConnectionProgress = false;
-            // A zero or negative LogicalId is reported as having no recorded video, not as a
-            // connection failure.
-            if (this.Model.LogicalId > 0)
+            // A failed start is reported as such. A zero or negative LogicalId is reported as
+            // having no recorded video, not as a connection failure.
+            if (!this._started)
+            {
+                this.ViewModel.ProgressMessage = "Failed To Connect";
+            }
+            else if (this.Model.LogicalId > 0)
             {
                 this.ViewModel.IsVisible = true;
             }

@@ -12,6 +12,8 @@ namespace VelneNor.UI.ViewModels.VideoStrategies
     /// </summary>
     public class LiveVideoStrategy : TordeNia.UI.ViewModels.VideoStrategies.VideoStrategyBase
     {
+        private bool _started;
+
         public LiveVideoStrategy(CameraModel model, TordeNia.UI.ViewModels.VideoControlViewModel viewModel)
             : base(model, viewModel)
         { }
@@ -24,6 +26,7 @@ namespace VelneNor.UI.ViewModels.VideoStrategies
             this.ViewModel.IsVisible = false;
             //progress should be shown
             this.ViewModel.IsConnectionProgress = true;
+            this._started = false;
 
             try
             {
@@ -34,7 +37,7 @@ namespace VelneNor.UI.ViewModels.VideoStrategies
                 this.ViewModel.PViewer = APIWrapper.PlayLiveVideo(this.ViewModel.VideoPictureBoxHandle, this.Model);
 
                 // A null viewer means the connection failed. Returning here leaves the video
-                // hidden and the progress flag still set.
+                // hidden.
                 if (this.ViewModel.PViewer == null)
                 {
                     this.ViewModel.ProgressMessage = "Failed To Connect";
@@ -66,6 +69,7 @@ namespace VelneNor.UI.ViewModels.VideoStrategies
                     this.SetPictureBoxSize(this.ViewModel.VideoWidth, this.ViewModel.VideoHeight);
                 }
 
+                this._started = true;
                 TordeNia.VelneNor.Log.Info("Finish LiveVideoStrategy.StartInitialize()");
             }
             catch (Exception ex)
@@ -77,8 +81,8 @@ namespace VelneNor.UI.ViewModels.VideoStrategies
         }
 
         /// <summary>
-        /// Visibility depends only on Model.LogicalId: a positive id shows the video, and zero or
-        /// negative shows the failure message.
+        /// A positive Model.LogicalId whose video started shows the video; zero or negative, or a
+        /// failed start, shows the failure message.
         /// </summary>
         protected override void InitializeCompleted()
         {
@@ -87,7 +91,7 @@ namespace VelneNor.UI.ViewModels.VideoStrategies
             this.ViewModel.Initialized = true;
             this.ViewModel.IsConnectionProgress = false;
 
-            if (this.Model.LogicalId > 0)
+            if (this.Model.LogicalId > 0 && this._started)
             {
                 this.ViewModel.IsVisible = true;
             }
