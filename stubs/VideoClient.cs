@@ -1,15 +1,44 @@
 // Stand-in for the video server's client controls (CVClientControlLib.CVVideo and the ActiveX
 // control's wrapper AxCVClientControlLib.AxCVVideo), which can't be had here. They check login and
 // camera against the stand-in server of VideoServer.cs; the replay clock really moves, and PTZ goes
-// to the stand-in camera. No video is drawn.
+// to the stand-in camera. No video is drawn. CVVideo is a COM object, as the real one: a connected
+// one counts as open on the server until it is released with Marshal.ReleaseComObject. Mono's COM
+// interop can't pass a DateTime, so its GetServerTime is a managed extension method (at the end).
 using System;
 using System.Runtime.InteropServices;
 using VideoServerStandIn;
 
 namespace CVClientControlLib
 {
-    /// <summary>The client control without a window.</summary>
-    public class CVVideo
+    /// <summary>The client control without a window; "new CVVideo()" creates a CVVideoClass.</summary>
+    [ComImport]
+    [Guid("8A3C5E71-2B9D-4F06-B1E4-6D0C7A92F358")]
+    [CoClass(typeof(CVVideoClass))]
+    public interface CVVideo : ICVVideo
+    {
+    }
+
+    [ComImport]
+    [Guid("8A3C5E71-2B9D-4F06-B1E4-6D0C7A92F358")]
+    public interface ICVVideo
+    {
+        string Server { get; set; }
+        string Username { get; set; }
+        string Password { get; set; }
+        short Camera { get; set; }
+        void Connect();
+    }
+
+    /// <summary>The COM object; Mono creates it through VideoServer.Register's hook as a ClientVideo.</summary>
+    [ComImport]
+    [Guid("3F9B1D24-7E6A-4C58-9D13-A2B5C0E8F471")]
+    public class CVVideoClass
+    {
+    }
+
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class ClientVideo : CVVideo
     {
         public string Server { get; set; }
         public string Username { get; set; }
@@ -18,15 +47,13 @@ namespace CVClientControlLib
 
         public void Connect()
         {
-            LoggedIn(Server, Username, Password);
+            LoggedIn(Server, Username, Password).ClientConnected(this);
         }
 
-        /// <summary>The server's clock, in UTC and in the server's own zone.</summary>
-        public void GetServerTime(out DateTime serverTime, out DateTime localServerTime)
+        /// <summary>True while a caller still holds this COM object.</summary>
+        internal bool IsHeld
         {
-            VideoServer server = LoggedIn(Server, Username, Password);
-            serverTime = server.UtcNow;
-            localServerTime = serverTime + server.UtcOffset;
+            get { return Marshal.Release(Marshal.GetIUnknownForObject(this)) > 0; }
         }
 
         internal static VideoServer LoggedIn(string host, string userName, string password)
@@ -71,14 +98,14 @@ namespace AxCVClientControlLib
         /// <summary>Starts live video of Camera.</summary>
         public void Connect()
         {
-            _camera = CVClientControlLib.CVVideo.LoggedInCamera(Server, Username, Password, Camera);
+            _camera = CVClientControlLib.ClientVideo.LoggedInCamera(Server, Username, Password, Camera);
             IsLive = true;
         }
 
         /// <summary>Replays Camera's recording from begin to end, starting at once at 1x.</summary>
         public void Playback(DateTime begin, DateTime end)
         {
-            _camera = CVClientControlLib.CVVideo.LoggedInCamera(Server, Username, Password, Camera);
+            _camera = CVClientControlLib.ClientVideo.LoggedInCamera(Server, Username, Password, Camera);
             IsLive = false;
             _startPosition = begin;
             _endPosition = end;
@@ -166,5 +193,17 @@ namespace AxCVClientControlLib
         {
             get { return _started; }
         }
+    }
+}
+
+/// <summary>CVVideo's GetServerTime, in managed code: Mono's COM interop can't pass a DateTime.</summary>
+public static class CVVideoServerTime
+{
+    /// <summary>The server's clock, in UTC and in the server's own zone.</summary>
+    public static void GetServerTime(this CVClientControlLib.CVVideo video, out DateTime serverTime, out DateTime localServerTime)
+    {
+        VideoServer server = CVClientControlLib.ClientVideo.LoggedIn(video.Server, video.Username, video.Password);
+        serverTime = server.UtcNow;
+        localServerTime = serverTime + server.UtcOffset;
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the video server and its COM control (CVServerControlLib.CCVServerControl), which
 // can't be had here. Register() loads the server's data from VideoServer.xml and hooks Mono's COM
 // creation of CCVServerControlClass, so that "new CCVServerControl()" and every call on it reach a
-// ServerControl of this file. Members that no project code calls throw NotSupportedException.
+// ServerControl of this file (and of CVVideoClass, for the client control of VideoClient.cs).
+// Members that no project code calls throw NotSupportedException.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,6 +42,7 @@ namespace VideoServerStandIn
     {
         private readonly Dictionary<string, string> _users = new Dictionary<string, string>();
         private readonly List<ServerControl> _controls = new List<ServerControl>();
+        private readonly List<CVClientControlLib.ClientVideo> _clients = new List<CVClientControlLib.ClientVideo>();
         private TimeSpan _skew;
         private TimeSpan _utcOffset;
 
@@ -76,6 +78,7 @@ namespace VideoServerStandIn
             // CoCreateInstance, which Linux does not have.
             var table = (Hashtable)typeof(ExtensibleClassFactory).GetField("hashtable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             table[typeof(CCVServerControlClass)] = new ObjectCreationDelegate(aggregator => Marshal.GetIUnknownForObject(new ServerControl(Current)));
+            table[typeof(CVClientControlLib.CVVideoClass)] = new ObjectCreationDelegate(aggregator => Marshal.GetIUnknownForObject(new CVClientControlLib.ClientVideo()));
             table[typeof(ConnectionPointObject)] = new ObjectCreationDelegate(aggregator => Marshal.GetIUnknownForObject(ServerControl.HandingOut));
             return server;
         }
@@ -90,6 +93,17 @@ namespace VideoServerStandIn
         public TimeSpan UtcOffset
         {
             get { return _utcOffset; }
+        }
+
+        /// <summary>Client controls connected and not yet released.</summary>
+        public int ClientConnections
+        {
+            get { lock (_clients) return _clients.Count(c => c.IsHeld); }
+        }
+
+        internal void ClientConnected(CVClientControlLib.ClientVideo client)
+        {
+            lock (_clients) _clients.Add(client);
         }
 
         public bool Accepts(string host, string userName, string password)

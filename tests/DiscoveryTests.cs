@@ -27,6 +27,8 @@ namespace Tests
             Assert.True(parking.IsPtzEnabled);
             Assert.Equal("localhost", parking.Server.HostOrIP);
             Assert.False(CameraModel.Parse(cameras[0].Element("configuration").Element("camera")).IsPtzEnabled);
+            // The client controls that discovery connects are released.
+            Assert.Equal(0, _server.ClientConnections);
         }
 
         [Fact]

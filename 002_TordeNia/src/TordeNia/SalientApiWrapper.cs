@@ -226,8 +226,10 @@ namespace TordeNia
                 CVClinet.Server = server.Ccvserver.Server;
                 CVClinet.Username = server.Ccvserver.UserName;
                 CVClinet.Password = server.Ccvserver.Password;
-                // A new client control is created and connected for every camera in the loop.
+                // A new client control is created, connected and released for every camera in the
+                // loop.
                 CVClinet.Connect();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(CVClinet);
 
                 bool defaultCamera = true;
                 cameraDetails.IsActive = false;

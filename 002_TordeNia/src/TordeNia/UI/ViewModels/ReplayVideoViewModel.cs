@@ -304,6 +304,7 @@ namespace TordeNia.UI.ViewModels
             int second = Math.Abs(replayOffset.Offset) % 60;
             System.DateTime serverTime, localServerTime;
             pc.GetServerTime(out serverTime, out localServerTime);
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(pc);
             System.TimeSpan timeSpan = new System.TimeSpan(hour, minute, second);
             // The window starts Abs(Offset) seconds before the server time. serverTime, not
             // localServerTime, is used for both ends.
