@@ -35,14 +35,14 @@ namespace Tests
         public void DiscoveryListsMoreThanAHundredCameras()
         {
             string data = System.IO.Path.GetTempFileName();
-            XElement file = XElement.Load(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(VideoServerStandIn.VideoServer).Assembly.Location), "VideoServer.xml"));
-            file.Add(Enumerable.Range(4, 98).Select(n => new XElement("camera", new XAttribute("name", "Camera " + n), new XAttribute("ptz", false))));
-            file.Save(data);
+            new XElement("videoserver", new XAttribute("host", "localhost"),
+                new XElement("user", new XAttribute("name", "admin"), new XAttribute("password", "admin")),
+                Enumerable.Range(1, 101).Select(n => new XElement("camera", new XAttribute("name", "Camera " + n), new XAttribute("ptz", false)))).Save(data);
             VideoServerStandIn.VideoServer.Register(data);
+            System.IO.File.Delete(data);
 
             XDocument nodes = new SalientApiWrapper().DiscoverDescendents(ServerModel.Parse(Plugin.ServerConfig().Root));
             Assert.Equal(101, nodes.Root.Element("node").Element("children").Elements("node").Count());
-            System.IO.File.Delete(data);
         }
 
         [Fact]
