@@ -49,15 +49,15 @@ namespace CVServerControlLib
         /// </summary>
         ~_ICVServerEvents_EventProvider()
         {
-            Monitor.Enter((object) this);
+            Monitor.Enter(this);
             try
             {
                 if (this.m_ConnectionPoint != null)
                 {
                     foreach (_ICVServerEvents_SinkHelper eventSinkHelper in this.m_aEventSinkHelpers)
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
-                    Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                    this.m_ConnectionPoint = (IConnectionPoint) null;
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
                     this.m_aEventSinkHelpers = null;
                 }
             }
@@ -66,7 +66,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
     }

@@ -38,29 +38,11 @@ namespace CVServerControlLib
             IConnectionPoint icp_Local = null;
             // Interface id of the event interface whose connection point is requested. It must
             // match the interface the control fires on, or FindConnectionPoint fails.
-            Guid IID_Local = new Guid(new byte[16]
-            {
-                (byte) 168,
-                (byte) 244,
-                (byte) 230,
-                (byte) 82,
-                (byte) 203,
-                (byte) 250,
-                (byte) 90,
-                (byte) 79,
-                (byte) 159,
-                (byte) 211,
-                (byte) 28,
-                (byte) 19,
-                (byte) 51,
-                (byte) 244,
-                (byte) 165,
-                (byte) 141
-            });
+            Guid IID_Local = typeof(_ICVServerEvents).GUID;
             // The HRESULT is turned into an exception, so an unknown id aborts the add before any
             // helper is created.
             this.m_ConnectionPointContainer.FindConnectionPoint(ref IID_Local, out icp_Local);
-            this.m_ConnectionPoint = (IConnectionPoint) icp_Local;
+            this.m_ConnectionPoint = icp_Local;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
@@ -74,7 +56,7 @@ namespace CVServerControlLib
             {
                 // Every add and remove locks this instance, so Init, Advise and list changes never
                 // interleave between threads.
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_ConnectionPoint == null)
                     this.Init();
                 // A new helper is created per handler instead of being shared, so each one gets a
@@ -83,16 +65,16 @@ namespace CVServerControlLib
                 int pdwCookie = 0;
                 // If Advise throws, the helper is never added to the list, so the list holds only
                 // helpers the control really knows about.
-                this.m_ConnectionPoint.Advise((object) iCVServerEvents_SinkHelper, out pdwCookie);
+                this.m_ConnectionPoint.Advise(iCVServerEvents_SinkHelper, out pdwCookie);
                 // The cookie is kept so that remove can Unadvise exactly this sink and leave other
                 // sinks connected.
                 iCVServerEvents_SinkHelper.m_dwCookie = pdwCookie;
                 iCVServerEvents_SinkHelper.m_OnConnectionLostDelegate = value;
-                this.m_aEventSinkHelpers.Add((object) iCVServerEvents_SinkHelper);
+                this.m_aEventSinkHelpers.Add(iCVServerEvents_SinkHelper);
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -104,7 +86,7 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 // A null list means nothing was added, or the last helper was removed and
                 // everything was released.
                 if (this.m_aEventSinkHelpers == null)
@@ -120,7 +102,7 @@ namespace CVServerControlLib
                     global::CVServerControlLib._ICVServerEvents_SinkHelper eventSinkHelper = (global::CVServerControlLib._ICVServerEvents_SinkHelper) this.m_aEventSinkHelpers[index];
                     // Delegate equality compares the target and the method, so a new delegate
                     // built from the same method and object still matches.
-                    if (eventSinkHelper.m_OnConnectionLostDelegate != null && eventSinkHelper.m_OnConnectionLostDelegate.Equals((object) value))
+                    if (eventSinkHelper.m_OnConnectionLostDelegate != null && eventSinkHelper.m_OnConnectionLostDelegate.Equals(value))
                     {
                         this.m_aEventSinkHelpers.RemoveAt(index);
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
@@ -130,9 +112,9 @@ namespace CVServerControlLib
                         {
                             // Releases the wrapper's reference to the connection point taken in
                             // Init.
-                            Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (IConnectionPoint) null;
-                            this.m_aEventSinkHelpers = (ArrayList) null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         break;
@@ -143,7 +125,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -154,19 +136,19 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_ConnectionPoint == null)
                     this.Init();
                 global::CVServerControlLib._ICVServerEvents_SinkHelper iCVServerEvents_SinkHelper = new global::CVServerControlLib._ICVServerEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise((object) iCVServerEvents_SinkHelper, out pdwCookie);
+                this.m_ConnectionPoint.Advise(iCVServerEvents_SinkHelper, out pdwCookie);
                 iCVServerEvents_SinkHelper.m_dwCookie = pdwCookie;
                 iCVServerEvents_SinkHelper.m_OnMotionDelegate = value;
-                this.m_aEventSinkHelpers.Add((object) iCVServerEvents_SinkHelper);
+                this.m_aEventSinkHelpers.Add(iCVServerEvents_SinkHelper);
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -178,7 +160,7 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_aEventSinkHelpers == null)
                     return;
                 int count = this.m_aEventSinkHelpers.Count;
@@ -188,15 +170,15 @@ namespace CVServerControlLib
                 do
                 {
                     global::CVServerControlLib._ICVServerEvents_SinkHelper eventSinkHelper = (global::CVServerControlLib._ICVServerEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                    if (eventSinkHelper.m_OnMotionDelegate != null && eventSinkHelper.m_OnMotionDelegate.Equals((object) value))
+                    if (eventSinkHelper.m_OnMotionDelegate != null && eventSinkHelper.m_OnMotionDelegate.Equals(value))
                     {
                         this.m_aEventSinkHelpers.RemoveAt(index);
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
-                            Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (IConnectionPoint) null;
-                            this.m_aEventSinkHelpers = (ArrayList) null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         break;
@@ -207,7 +189,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -218,19 +200,19 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_ConnectionPoint == null)
                     this.Init();
                 global::CVServerControlLib._ICVServerEvents_SinkHelper iCVServerEvents_SinkHelper = new global::CVServerControlLib._ICVServerEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise((object) iCVServerEvents_SinkHelper, out pdwCookie);
+                this.m_ConnectionPoint.Advise(iCVServerEvents_SinkHelper, out pdwCookie);
                 iCVServerEvents_SinkHelper.m_dwCookie = pdwCookie;
                 iCVServerEvents_SinkHelper.m_OnAlarmDelegate = value;
-                this.m_aEventSinkHelpers.Add((object) iCVServerEvents_SinkHelper);
+                this.m_aEventSinkHelpers.Add(iCVServerEvents_SinkHelper);
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -242,7 +224,7 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_aEventSinkHelpers == null)
                     return;
                 int count = this.m_aEventSinkHelpers.Count;
@@ -252,15 +234,15 @@ namespace CVServerControlLib
                 do
                 {
                     global::CVServerControlLib._ICVServerEvents_SinkHelper eventSinkHelper = (global::CVServerControlLib._ICVServerEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                    if (eventSinkHelper.m_OnAlarmDelegate != null && eventSinkHelper.m_OnAlarmDelegate.Equals((object) value))
+                    if (eventSinkHelper.m_OnAlarmDelegate != null && eventSinkHelper.m_OnAlarmDelegate.Equals(value))
                     {
                         this.m_aEventSinkHelpers.RemoveAt(index);
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
-                            Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (IConnectionPoint) null;
-                            this.m_aEventSinkHelpers = (ArrayList) null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         break;
@@ -271,7 +253,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -282,19 +264,19 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_ConnectionPoint == null)
                     this.Init();
                 global::CVServerControlLib._ICVServerEvents_SinkHelper iCVServerEvents_SinkHelper = new global::CVServerControlLib._ICVServerEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise((object) iCVServerEvents_SinkHelper, out pdwCookie);
+                this.m_ConnectionPoint.Advise(iCVServerEvents_SinkHelper, out pdwCookie);
                 iCVServerEvents_SinkHelper.m_dwCookie = pdwCookie;
                 iCVServerEvents_SinkHelper.m_OnSyncLostDelegate = value;
-                this.m_aEventSinkHelpers.Add((object) iCVServerEvents_SinkHelper);
+                this.m_aEventSinkHelpers.Add(iCVServerEvents_SinkHelper);
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -305,7 +287,7 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_aEventSinkHelpers == null)
                     return;
                 int count = this.m_aEventSinkHelpers.Count;
@@ -315,15 +297,15 @@ namespace CVServerControlLib
                 do
                 {
                     global::CVServerControlLib._ICVServerEvents_SinkHelper eventSinkHelper = (global::CVServerControlLib._ICVServerEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                    if (eventSinkHelper.m_OnSyncLostDelegate != null && eventSinkHelper.m_OnSyncLostDelegate.Equals((object) value))
+                    if (eventSinkHelper.m_OnSyncLostDelegate != null && eventSinkHelper.m_OnSyncLostDelegate.Equals(value))
                     {
                         this.m_aEventSinkHelpers.RemoveAt(index);
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
-                            Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (IConnectionPoint) null;
-                            this.m_aEventSinkHelpers = (ArrayList) null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         break;
@@ -334,7 +316,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -345,19 +327,19 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_ConnectionPoint == null)
                     this.Init();
                 global::CVServerControlLib._ICVServerEvents_SinkHelper iCVServerEvents_SinkHelper = new global::CVServerControlLib._ICVServerEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise((object) iCVServerEvents_SinkHelper, out pdwCookie);
+                this.m_ConnectionPoint.Advise(iCVServerEvents_SinkHelper, out pdwCookie);
                 iCVServerEvents_SinkHelper.m_dwCookie = pdwCookie;
                 iCVServerEvents_SinkHelper.m_OnSyncGainedDelegate = value;
-                this.m_aEventSinkHelpers.Add((object) iCVServerEvents_SinkHelper);
+                this.m_aEventSinkHelpers.Add(iCVServerEvents_SinkHelper);
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -368,7 +350,7 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_aEventSinkHelpers == null)
                     return;
                 int count = this.m_aEventSinkHelpers.Count;
@@ -378,15 +360,15 @@ namespace CVServerControlLib
                 do
                 {
                     global::CVServerControlLib._ICVServerEvents_SinkHelper eventSinkHelper = (global::CVServerControlLib._ICVServerEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                    if (eventSinkHelper.m_OnSyncGainedDelegate != null && eventSinkHelper.m_OnSyncGainedDelegate.Equals((object) value))
+                    if (eventSinkHelper.m_OnSyncGainedDelegate != null && eventSinkHelper.m_OnSyncGainedDelegate.Equals(value))
                     {
                         this.m_aEventSinkHelpers.RemoveAt(index);
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
-                            Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (IConnectionPoint) null;
-                            this.m_aEventSinkHelpers = (ArrayList) null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         break;
@@ -397,7 +379,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -409,19 +391,19 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_ConnectionPoint == null)
                     this.Init();
                 global::CVServerControlLib._ICVServerEvents_SinkHelper iCVServerEvents_SinkHelper = new global::CVServerControlLib._ICVServerEvents_SinkHelper();
                 int pdwCookie = 0;
-                this.m_ConnectionPoint.Advise((object) iCVServerEvents_SinkHelper, out pdwCookie);
+                this.m_ConnectionPoint.Advise(iCVServerEvents_SinkHelper, out pdwCookie);
                 iCVServerEvents_SinkHelper.m_dwCookie = pdwCookie;
                 iCVServerEvents_SinkHelper.m_OnConnectionGainedDelegate = value;
-                this.m_aEventSinkHelpers.Add((object) iCVServerEvents_SinkHelper);
+                this.m_aEventSinkHelpers.Add(iCVServerEvents_SinkHelper);
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -432,7 +414,7 @@ namespace CVServerControlLib
         {
             try
             {
-                Monitor.Enter((object) this);
+                Monitor.Enter(this);
                 if (this.m_aEventSinkHelpers == null)
                     return;
                 int count = this.m_aEventSinkHelpers.Count;
@@ -442,15 +424,15 @@ namespace CVServerControlLib
                 do
                 {
                     global::CVServerControlLib._ICVServerEvents_SinkHelper eventSinkHelper = (global::CVServerControlLib._ICVServerEvents_SinkHelper) this.m_aEventSinkHelpers[index];
-                    if (eventSinkHelper.m_OnConnectionGainedDelegate != null && eventSinkHelper.m_OnConnectionGainedDelegate.Equals((object) value))
+                    if (eventSinkHelper.m_OnConnectionGainedDelegate != null && eventSinkHelper.m_OnConnectionGainedDelegate.Equals(value))
                     {
                         this.m_aEventSinkHelpers.RemoveAt(index);
                         this.m_ConnectionPoint.Unadvise(eventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
-                            Marshal.ReleaseComObject((object) this.m_ConnectionPoint);
-                            this.m_ConnectionPoint = (IConnectionPoint) null;
-                            this.m_aEventSinkHelpers = (ArrayList) null;
+                            Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                            this.m_ConnectionPoint = null;
+                            this.m_aEventSinkHelpers = null;
                             break;
                         }
                         break;
@@ -461,7 +443,7 @@ namespace CVServerControlLib
             }
             finally
             {
-                Monitor.Exit((object) this);
+                Monitor.Exit(this);
             }
         }
 
@@ -478,10 +460,10 @@ namespace CVServerControlLib
         {
             // Invokes Finalize through reflection, which dispatches to this instance's most
             // derived override, so any finalizer cleanup runs now rather than at collection time.
-            typeof(object).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke((object) this, null);
+            typeof(object).GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
             // The finalizer has already run above, so the garbage collector must not run it a
             // second time.
-            GC.SuppressFinalize((object) this);
+            GC.SuppressFinalize(this);
         }
     }
 }
