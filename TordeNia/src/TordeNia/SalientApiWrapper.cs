@@ -222,14 +222,14 @@ namespace TordeNia
                 // Bit 0x10 of the camera status marks the camera as PTZ capable.
                 cameraDetails.IsPTZEnabled = ((cameraStatus & 0x00000010) == 0x00000010);
                 
-                CVClientControlLib.CVVideo CVClinet = new CVClientControlLib.CVVideo();
-                CVClinet.Server = server.Ccvserver.Server;
-                CVClinet.Username = server.Ccvserver.UserName;
-                CVClinet.Password = server.Ccvserver.Password;
+                CVClientControlLib.CVVideo cvClient = new CVClientControlLib.CVVideo();
+                cvClient.Server = server.Ccvserver.Server;
+                cvClient.Username = server.Ccvserver.UserName;
+                cvClient.Password = server.Ccvserver.Password;
                 // A new client control is created, connected and released for every camera in the
                 // loop.
-                CVClinet.Connect();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(CVClinet);
+                cvClient.Connect();
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(cvClient);
 
                 bool defaultCamera = true;
                 cameraDetails.IsActive = false;

@@ -290,11 +290,11 @@ namespace TordeNia.UI.ViewModels
             CameraModel replayCamera = replayOffset.Camera.Clone();
             // This temporary control only reads the server clock. It uses the same server,
             // credentials and camera as the source camera.
-            CVClientControlLib.CVVideo pc = new CVClientControlLib.CVVideo();
-            pc.Server = replayOffset.Camera.Axcvvideo.Server;
-            pc.Username = replayOffset.Camera.Axcvvideo.Username;
-            pc.Password = replayOffset.Camera.Axcvvideo.Password;
-            pc.Camera = replayOffset.Camera.Axcvvideo.Camera;
+            CVClientControlLib.CVVideo cvClient = new CVClientControlLib.CVVideo();
+            cvClient.Server = replayOffset.Camera.Axcvvideo.Server;
+            cvClient.Username = replayOffset.Camera.Axcvvideo.Username;
+            cvClient.Password = replayOffset.Camera.Axcvvideo.Password;
+            cvClient.Camera = replayOffset.Camera.Axcvvideo.Camera;
             // The sign of Offset is dropped, so the window always lies before the server time. For
             // example, an Offset of 3725 gives 1 h, 2 min, 5 s, and 3725 and -3725 give the same
             // window.
@@ -303,8 +303,8 @@ namespace TordeNia.UI.ViewModels
             int minute = (Math.Abs(replayOffset.Offset) / 60) - (hour * 60);
             int second = Math.Abs(replayOffset.Offset) % 60;
             System.DateTime serverTime, localServerTime;
-            pc.GetServerTime(out serverTime, out localServerTime);
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(pc);
+            cvClient.GetServerTime(out serverTime, out localServerTime);
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(cvClient);
             System.TimeSpan timeSpan = new System.TimeSpan(hour, minute, second);
             // The window starts Abs(Offset) seconds before the server time. serverTime, not
             // localServerTime, is used for both ends.

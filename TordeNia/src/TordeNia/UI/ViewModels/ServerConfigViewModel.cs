@@ -349,7 +349,7 @@ namespace TordeNia.UI.ViewModels
         /// <param name="e">Event arguments.</param>
         private void TestConnectionBackgroundWorkerDoWork(object sender, DoWorkEventArgs e)
         {
-            SalientApiWrapper ptz = new SalientApiWrapper();
+            SalientApiWrapper apiWrapper = new SalientApiWrapper();
             // DoWork runs on a worker thread, so these property-changed events are raised from
             // that thread and not from the UI thread.
             this.IsTestConnectionProgress = true;
@@ -359,7 +359,7 @@ namespace TordeNia.UI.ViewModels
             if (this.Errors.Count == 0)
             {
                 this.TestResult = "Testing ...";
-                ResultCode result = ptz.TestLogin(this._model);
+                ResultCode result = apiWrapper.TestLogin(this._model);
                 if (result == ResultCode.ResultCode_Success)
                 {
                     this.TestResult = "Connected Successfully";

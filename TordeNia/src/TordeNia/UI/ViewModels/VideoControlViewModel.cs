@@ -31,7 +31,7 @@ namespace TordeNia.UI.ViewModels
 
         private bool _isConnectionProgress;
 
-        private ISalientAPIWrapper _pAPIWrapper;
+        private ISalientAPIWrapper _apiWrapper;
 
         private VideoStrategyBase _videoStrategy;
 
@@ -46,7 +46,7 @@ namespace TordeNia.UI.ViewModels
         public VideoControlViewModel(CameraModel camera)
         {
             VelneNor.Log.Info("Start VideoControlViewModel.Constructor. CameraMode is {0}.", camera.Mode.ToString());
-            this._pAPIWrapper = new SalientApiWrapper();
+            this._apiWrapper = new SalientApiWrapper();
             this._cameraModel = camera;
             this.LiveVideoCommands = new LiveVideoCameraCommands(this);
             this.LiveVideoContextCommands = new LiveVideoContextMenuCommands(this);
@@ -79,12 +79,12 @@ namespace TordeNia.UI.ViewModels
         {
             get
             {
-                return this._pAPIWrapper;
+                return this._apiWrapper;
             }
 
             set
             {
-                _pAPIWrapper = value;
+                _apiWrapper = value;
             }
         }
 
@@ -418,7 +418,7 @@ namespace TordeNia.UI.ViewModels
             // Login is tried only when the server isn't connected yet. If it fails, nothing plays.
             if (!this._cameraModel.Server.IsConnected)
             {
-                if (this._pAPIWrapper.TestLogin(_cameraModel.Server) == ResultCode.ResultCode_Success)
+                if (this._apiWrapper.TestLogin(_cameraModel.Server) == ResultCode.ResultCode_Success)
                 {
                     this._videoStrategy.Play();
                 }

@@ -55,9 +55,9 @@ namespace VelneNor.UI.Commands
 
         private void GotoPreset()
         {
-            var vm = new GotoPresetWindow(_viewModel);
+            var window = new GotoPresetWindow(_viewModel);
             // The preset window opens modally, so this call blocks until the dialog closes.
-            vm.ShowDialog();
+            window.ShowDialog();
         }
 
         private void Replay(ReplayOffset replayOffset)
