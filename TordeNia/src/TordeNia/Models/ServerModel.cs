@@ -27,8 +27,7 @@ namespace TordeNia.Models
         {
             // The port is stored as a string so it can be bound and edited as text; 50080 is used
             // until the configuration supplies another.
-            ushort defaultPort = DEFAULT_PORT;
-            Port = defaultPort.ToString();
+            Port = DEFAULT_PORT.ToString();
             // Each model owns its own server control; Parse also creates a fresh one, since the
             // control is not written to XML.
             Ccvserver = new CCVServerControl();

@@ -308,10 +308,8 @@ namespace TordeNia.UI.ViewModels
             System.TimeSpan timeSpan = new System.TimeSpan(hour, minute, second);
             // The window starts Abs(Offset) seconds before the server time. serverTime, not
             // localServerTime, is used for both ends.
-            System.DateTime startTime = serverTime - timeSpan;
-            System.DateTime endTime = serverTime;
-            replayCamera.ReplayBeginTime = startTime;
-            replayCamera.ReplayEndTime = endTime;
+            replayCamera.ReplayBeginTime = serverTime - timeSpan;
+            replayCamera.ReplayEndTime = serverTime;
             this.Initialize(replayCamera);
         }
 
