@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 11: the display-video-clip action's specification keeps its UTC retrieval time.
+    // The display-video-clip action's specification keeps its UTC retrieval time.
     public class ActionTests
     {
         [Fact]

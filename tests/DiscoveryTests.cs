@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 3 and 10: discovering cameras, and a video clip on one of them.
+    // Discovering cameras, and a video clip on one of them.
     public class DiscoveryTests
     {
         private readonly VideoServerStandIn.VideoServer _server = Plugin.Server();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job L2: the real event provider and sink helper, created with the control as the .NET
+    // The real event provider and sink helper, created with the control as the .NET
     // runtime creates them on Windows.
     public class EventProviderTests : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 5, 6 and 7: live video, PTZ and presets.
+    // Live video, PTZ and presets.
     public class LiveVideoTests : IDisposable
     {
         private readonly VideoServer _server = Plugin.Server();

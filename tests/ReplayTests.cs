@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 8 and 9: replay from a live view's offset, and its speed commands.
+    // Replay from a live view's offset, and its speed commands.
     public class ReplayTests : IDisposable
     {
         private readonly VideoServer _server = Plugin.Server();

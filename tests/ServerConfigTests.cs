@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 1 and 2: server configuration and its validation.
+    // Server configuration and its validation.
     public class ServerConfigTests
     {
         public ServerConfigTests()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job L1: the real CCVServerControlClass, created with "new CCVServerControl()", reaches the
+    // The real CCVServerControlClass, created with "new CCVServerControl()", reaches the
     // video server's stand-in.
     public class ServerControlTests
     {
