@@ -267,11 +267,11 @@ namespace TordeNia
             // below then go to the control anyway.
             _cameraModel = camera;
 
-            var util = new SalientApiWrapper();
+            var apiWrapper = new SalientApiWrapper();
 
             if (!camera.Server.IsConnected)
             {
-                util.TestLogin(camera.Server);
+                apiWrapper.TestLogin(camera.Server);
             }
 
             // Captured once here; later changes to the camera's flag are seen only by the inner
